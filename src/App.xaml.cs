@@ -1,0 +1,7 @@
+using System.Windows;
+
+namespace JIconMaker;
+
+public partial class App : Application
+{
+}
