@@ -19,5 +19,6 @@ enum BitmapType
     None = 0,
     Bmp = 1,
     Jpg = 2,
-    Png = 4
+    Png = 4,
+    Ico = 8
 }

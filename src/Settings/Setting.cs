@@ -32,7 +32,7 @@ internal class Setting
     /// </summary>
     private static readonly Version CURRENT = new(1, 1);
 
-    public static explicit operator Setting(Icon o)
+    public static implicit operator Setting(Icon o)
     {
         Setting s = new()
         {
@@ -54,7 +54,7 @@ internal class Setting
         return s;
     }
 
-    public static explicit operator Icon(Setting s)
+    public static implicit operator Icon(Setting s)
     {
         // A missing Export falls back to bitmap mode at size 256, JPEG quality 75, with no icon
         // sizes, depths or picture formats chosen.

@@ -2,7 +2,6 @@ using JIconMaker.Settings;
 using JIconMaker.ViewModels;
 using JTool;
 using JTool.Dialogs;
-using JTool.Wpf;
 using Microsoft.Win32;
 using System.ComponentModel;
 using System.Diagnostics;

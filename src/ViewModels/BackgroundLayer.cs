@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using System.Windows.Media;
-using JToolWpf;
 
 namespace JIconMaker.ViewModels;
 

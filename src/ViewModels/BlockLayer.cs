@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Windows.Media;
-using JToolWpf;
 
 namespace JIconMaker.ViewModels;
 

@@ -20,6 +20,17 @@ internal partial class Layer(Color color, string? name = null, double x = 0, dou
         PropertyChanged?.Invoke(this, new(name));
     }
 
+    /// <summary>
+    /// Assigns and notifies only when the value differs; returns whether it changed.
+    /// </summary>
+    protected bool SetField<T>(ref T field, T value, [CallerMemberName] string? name = null)
+    {
+        if (EqualityComparer<T>.Default.Equals(field, value)) return false;
+        field = value;
+        OnPropertyChanged(name);
+        return true;
+    }
+
     #endregion Events
 
     #region Serializable members
