@@ -49,7 +49,8 @@ internal class Setting
             IconBits = [32],
             IconSize = CollectIconSize(o),
             SeparatedIconFiles = o.SeparatedIconFiles,
-            JpegQuality = o.JpegQuality
+            JpegQuality = o.JpegQuality,
+            VectorSize = o.VectorSize
         };
         return s;
     }
@@ -81,6 +82,7 @@ internal class Setting
             ExportPng = s.Export?.BitmapType.HasFlag(BitmapType.Png) ?? false,
             BitmapSize = s.Export?.BitmapSize ?? 256,
             JpegQuality = s.Export?.JpegQuality ?? 75,
+            VectorSize = s.Export?.VectorSize ?? 256,
             IsDirty = false
         };
         return o;
