@@ -394,6 +394,8 @@ namespace JIconMaker.Uis
                 Owner = this,
                 Font = t.TextFont.Source,
                 FontSize = t.TextSize,
+                FontWeight = t.TextWeight,
+                FontStyle = t.TextStyle,
             };
             if (dialog.ShowDialog() != true) return;
             t.TextFont = new(dialog.Font);

@@ -1,5 +1,10 @@
 using System.IO;
+using System.Reflection;
 using System.Text.Json;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Threading;
+using JIconMaker.Uis;
 using JIconMaker.ViewModels;
 using Xunit;
 
@@ -61,6 +66,33 @@ public class LayerTests
         JsonElement saved = JsonDocument.Parse(File.ReadAllText(file)).RootElement.GetProperty("Layers")[1];
         Assert.Equal("Yo", saved.GetProperty("Text").GetString());
         Assert.Equal(99, saved.GetProperty("Position").GetProperty("Y").GetDouble());
+    });
+
+    /// <summary>
+    /// Font, then OK with nothing changed in the dialog, as a user who only looks at it.
+    /// </summary>
+    [Fact]
+    public void FontDialog_StartsFromTheTextsWeightAndStyle() => Ui.Run(() =>
+    {
+        MainWindow window = Ui.Window(out Icon icon);
+        window.Show();
+        var text = (TextLayer)icon.Layers[icon.CreateLayer("text")];
+        text.TextWeight = FontWeights.Bold;
+        text.TextStyle = FontStyles.Italic;
+        window.layers.SelectedIndex = 1;
+
+        Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, () =>
+        {
+            Window dialog = Application.Current.Windows.OfType<JTool.Dialogs.FontDialog>().Single();
+            var ok = (Button)((Panel)((DockPanel)dialog.Content).Children[0]).Children[0];
+            ok.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+        });
+        typeof(MainWindow).GetMethod("Font_Click", BindingFlags.NonPublic | BindingFlags.Instance)!
+            .Invoke(window, [null, null]);
+
+        Assert.Equal((FontWeights.Bold, FontStyles.Italic), (text.TextWeight, text.TextStyle));
+        icon.IsDirty = false;
+        window.Close();
     });
 
     [Fact]
