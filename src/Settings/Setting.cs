@@ -46,7 +46,7 @@ internal class Setting
             BitmapType = (o.ExportBmp? BitmapType.Bmp : 0)
                        | (o.ExportJpg? BitmapType.Jpg : 0)
                        | (o.ExportPng? BitmapType.Png : 0),
-            IconBits = [32],
+            IconBits = [.. from x in new[] { (4, o.Icon4Bit), (8, o.Icon8Bit), (24, o.Icon24Bit), (32, o.Icon32Bit) } where x.Item2 select x.Item1],
             IconSize = CollectIconSize(o),
             SeparatedIconFiles = o.SeparatedIconFiles,
             JpegQuality = o.JpegQuality,

@@ -35,6 +35,8 @@ public class ProjectFileTests
         icon.BitmapSize = 64;
         icon.JpegQuality = 90;
         icon.VectorSize = 512;
+        icon.Icon8Bit = true;
+        icon.Icon32Bit = false;
 
         Assert.True(Icon.Save(file, icon));
         Icon? loaded = Icon.Load(file);
@@ -58,6 +60,7 @@ public class ProjectFileTests
         Assert.True(loaded.SeparatedIconFiles);
         Assert.Equal((false, true, true), (loaded.ExportBmp, loaded.ExportJpg, loaded.ExportPng));
         Assert.Equal((64, 90, 512), (loaded.BitmapSize, loaded.JpegQuality, loaded.VectorSize));
+        Assert.Equal((false, true, false, false), (loaded.Icon4Bit, loaded.Icon8Bit, loaded.Icon24Bit, loaded.Icon32Bit));
     });
 
     [Fact]
