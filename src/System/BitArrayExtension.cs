@@ -157,7 +157,7 @@ internal static class BitArrayExtension
 	{
 		var sb = new Text.StringBuilder();
 		foreach (var r in rects)
-			sb.AppendLine(
+			sb.AppendLine(Globalization.CultureInfo.InvariantCulture,
 				$"  <rect x=\"{r.X * size}\" y=\"{r.Y * size}\" width=\"{r.Width * size}\" height=\"{r.Height * size}\" fill=\"{color}\" class=\"{@class}\"/>");
 		return sb.ToString();
 	}

@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -254,7 +255,7 @@ internal partial class Icon : INotifyPropertyChanged
             sz = size;
         }
         // With $$, only {{ }} interpolates, so the single braces in the CSS stay literal.
-        StringBuilder sb = new(
+        StringBuilder sb = new(string.Create(CultureInfo.InvariantCulture,
 $$"""
 <svg xmlns="http://www.w3.org/2000/svg" width="{{sz}}" height="{{sz}}" viewBox="0 0 {{sz}} {{sz}}">
   <defs>
@@ -269,14 +270,14 @@ $$"""
   }
   </style>
 
-""");
+"""));
         foreach (Layer layer in Layers)
         {
             sb.AppendLine($"<!-- {layer.LayerName} -->");
             switch (layer)
             {
                 case BackgroundLayer L:
-                    sb.AppendLine($"  <rect x=\"0\" y=\"0\" rx=\"{Background.CornerRadius * scale}\" ry=\"{Background.CornerRadius * scale}\" width=\"{sz}\" height=\"{sz}\" fill=\"{L.Brush.ToSvgColor()}\" clip-path=\"url(#clip)\" />");
+                    sb.AppendLine(CultureInfo.InvariantCulture, $"  <rect x=\"0\" y=\"0\" rx=\"{Background.CornerRadius * scale}\" ry=\"{Background.CornerRadius * scale}\" width=\"{sz}\" height=\"{sz}\" fill=\"{L.Brush.ToSvgColor()}\" clip-path=\"url(#clip)\" />");
                     break;
                 case BlockLayer L:
                     // Each block is sz / BlockCount wide, e.g. 256 / 16 gives 16-unit cells.
@@ -290,7 +291,7 @@ $$"""
                     double fs = L.TextSize * scale * 11 / 12;
                     // Empty text writes no element, but its layer-name comment is still written.
                     if (text.Length > 0)
-                        sb.AppendLine($"  <text x=\"{L.X * scale}\" y=\"{(L.Y * scale + fs)}\" font-family=\"{L.TextFont}\" font-size=\"{L.TextSize * scale}\" font-style=\"{L.TextStyle}\" font-weight=\"{L.TextWeight}\" fill=\"{L.Brush.ToSvgColor()}\" clip-path=\"url(#clip)\">{text}</text>");
+                        sb.AppendLine(CultureInfo.InvariantCulture, $"  <text x=\"{L.X * scale}\" y=\"{(L.Y * scale + fs)}\" font-family=\"{L.TextFont}\" font-size=\"{L.TextSize * scale}\" font-style=\"{L.TextStyle}\" font-weight=\"{L.TextWeight}\" fill=\"{L.Brush.ToSvgColor()}\" clip-path=\"url(#clip)\">{text}</text>");
                     break;
                 default:
                     // Every new layer type needs a case here, or SVG export throws.

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Windows;
 using System.Windows.Media;
@@ -100,21 +101,29 @@ public class CanvasTests
         Assert.Equal([16, 32], entries.Select(e => (int)e.width));
     });
 
+    /// <summary>
+    /// Written where the decimal separator is a comma, as SVG numbers must not follow it.
+    /// </summary>
     [Fact]
     public void ExportVector_WritesEveryLayerAtVectorSize() => Ui.Run(() =>
     {
         MainWindow window = Sample(out Icon icon);
         icon.ExportMode = ExportType.Vector;
         icon.VectorSize = 512;
+        ((TextLayer)icon.Layers[2]).X = 20.25;
         string prefix = Path.Combine(Ui.NewFolder(), "logo");
 
-        Assert.Equal([prefix + ".svg"], Ui.Export(window, "ExportVector", prefix));
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new("de-DE");
+        try { Assert.Equal([prefix + ".svg"], Ui.Export(window, "ExportVector", prefix)); }
+        finally { CultureInfo.CurrentCulture = culture; }
 
         string svg = File.ReadAllText(prefix + ".svg");
         Assert.Contains("width=\"512\" height=\"512\"", svg);
         Assert.Contains("rx=\"128\"", svg);
         Assert.Contains("fill=\"#2040C0\"", svg);
         Assert.Contains("<rect x=\"256\" y=\"102.4\" width=\"51.2\" height=\"51.2\" fill=\"#FF0000\"", svg);
+        Assert.Contains("<text x=\"40.5\" y=\"426\"", svg);
         Assert.Contains("fill=\"#FFFF00\" clip-path=\"url(#clip)\">Hi</text>", svg);
     });
 }
