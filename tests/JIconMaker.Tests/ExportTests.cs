@@ -1,4 +1,7 @@
 using System.IO;
+using System.Windows.Automation.Peers;
+using System.Windows.Automation.Provider;
+using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using JIconMaker.Uis;
@@ -55,5 +58,26 @@ public class ExportTests
         Assert.Empty(Ui.Export(window, "ExportIcon", prefix)!);
         Assert.Empty(Ui.Export(window, "ExportBitmap", prefix)!);
         Assert.Empty(Directory.GetFiles(dir));
+    });
+
+    /// <summary>
+    /// Picks a mode as a click does; only the chosen mode is written and only its button stays checked.
+    /// </summary>
+    [Fact]
+    public void ExportSettings_ModeRadios_WriteOnlyTheChosenMode() => Ui.Run(() =>
+    {
+        Icon icon = new();
+        ExportWindow window = new() { DataContext = icon };
+        window.Show();
+        var radios = ((StackPanel)((DockPanel)window.Content).Children[1]).Children.OfType<RadioButton>().ToList();
+        List<ExportType> modes = [];
+        icon.PropertyChanged += (_, e) => { if (e.PropertyName == nameof(Icon.ExportMode)) modes.Add(icon.ExportMode); };
+
+        ((ISelectionItemProvider)new RadioButtonAutomationPeer(radios[2])).Select();
+        ((ISelectionItemProvider)new RadioButtonAutomationPeer(radios[0])).Select();
+
+        Assert.Equal([ExportType.Vector, ExportType.Icon], modes);
+        Assert.Equal([true, false, false], radios.Select(r => r.IsChecked == true));
+        window.Close();
     });
 }
