@@ -482,9 +482,9 @@ namespace JIconMaker.Uis
             // Each block is CanvasSize / count pixels wide. Example: a 256 canvas with 16 blocks
             // gives size 16, so point (40,20) maps to x=2, y=1 and index 1*16+2=18.
             double size = (double)FindResource("CanvasSize") / c;
-            // A point exactly on the right or bottom edge gives x or y equal to c, which is
-            // outside the grid; the BlockLayer indexer receives that value as it is.
-            int x = (int)(p.X / size), y = (int)(p.Y / size);
+            // A point exactly on the right or bottom edge would give x or y equal to c, outside the
+            // grid, so it is kept in the last column or row.
+            int x = Math.Min((int)(p.X / size), c - 1), y = Math.Min((int)(p.Y / size), c - 1);
             return y * c + x;
         }
 
