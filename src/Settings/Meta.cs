@@ -1,10 +1,10 @@
-#nullable disable
+using System.Text.Json.Serialization;
 
 namespace JIconMaker.Settings
 {
-    [global::System.Text.Json.Serialization.JsonSourceGenerationOptionsAttribute(WriteIndented = false)]
-    [global::System.Text.Json.Serialization.JsonSerializableAttribute(typeof(global::JIconMaker.Settings.Setting))]
-    internal partial class Meta : global::System.Text.Json.Serialization.JsonSerializerContext
+    [JsonSourceGenerationOptions(WriteIndented = false)]
+    [JsonSerializable(typeof(Setting))]
+    internal partial class Meta : JsonSerializerContext
     {
     }
 }

@@ -7,7 +7,6 @@ using System.Text;
 using System.Text.Json;
 using System.Windows;
 using JIconMaker.Settings;
-using Meta = JIconMaker.Settings.Meta;
 
 namespace JIconMaker.ViewModels;
 
