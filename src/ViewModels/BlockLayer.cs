@@ -91,15 +91,15 @@ internal class BlockLayer : Layer
 
 		if (diff > 0)
 		{
-			for (int index0 = 0; index0 < old; index0++)
-			for (int index = 0; index < old; index++)
-				if (Blocks[index0 * old + index]) neo[index0 * count + index] = true;
+			for (int row = 0; row < old; row++)
+			for (int column = 0; column < old; column++)
+				if (Blocks[row * old + column]) neo[row * count + column] = true;
 		}
 		else
 		{
-			for (int index0 = 0; index0 < count; index0++)
-			for (int index = 0; index < count; index++)
-				if (Blocks[index0 * old + index]) neo[index0 * count + index] = true;
+			for (int row = 0; row < count; row++)
+			for (int column = 0; column < count; column++)
+				if (Blocks[row * old + column]) neo[row * count + column] = true;
 		}
 		return neo;
 	}

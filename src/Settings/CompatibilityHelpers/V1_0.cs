@@ -78,11 +78,11 @@ internal class V1_0
 
     private static string I2S(object o)
     {
-        if (o is not int rgba) return "White";
+        if (o is not int argb) return "White";
 
         // GetBytes follows machine byte order; on little-endian hardware 0x11223344 gives bytes 44
         // 33 22 11, so A=0x11, R=0x22, G=0x33, B=0x44.
-        byte[] rgb = BitConverter.GetBytes(rgba);
-        return System.Windows.Media.Color.FromArgb(rgb[3], rgb[2], rgb[1], rgb[0]).ToString();
+        byte[] bytes = BitConverter.GetBytes(argb);
+        return System.Windows.Media.Color.FromArgb(bytes[3], bytes[2], bytes[1], bytes[0]).ToString();
     }
 }
