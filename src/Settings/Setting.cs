@@ -59,7 +59,7 @@ internal class Setting
     {
         // A missing Export falls back to bitmap mode at size 256, JPEG quality 75, with no icon
         // sizes, depths or picture formats chosen.
-        Icon? o = new()
+        return new()
         {
             Layers = [.. from x in s.Layers select (Layer)x],
             ExportMode = s.Export?.Mode ?? ExportType.Bitmap,
@@ -85,7 +85,6 @@ internal class Setting
             VectorSize = s.Export?.VectorSize ?? 256,
             IsDirty = false
         };
-        return o;
     }
 
     internal static List<int> CollectIconSize(Icon o)

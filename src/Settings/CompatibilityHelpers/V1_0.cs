@@ -25,7 +25,7 @@ internal class V1_0
         if (s.Format?.ToString() != "1.0") return null;
 
         // Background, block and text become three layers, drawn in that fixed order.
-        Setting o = new()
+        return new()
         {
             Export = s.Export,
             Layers = [
@@ -52,7 +52,6 @@ internal class V1_0
                 Text = s.Text.Text
             }]
         };
-        return o;
     }
 
     internal class BackgroundV1_0
