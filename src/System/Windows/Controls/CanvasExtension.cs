@@ -41,11 +41,11 @@ internal static class CanvasExtension
 
 	#region Save
 	
-	public static bool SaveToBitmap(this Canvas c, string file, [NotNull] JIconMaker.BitmapType type, 
+	public static bool SaveToBitmap(this Canvas c, string file, BitmapType type, 
 		int size = 0, int quality = 75, Color? background = null)
 	{
 		// Icons are written by SaveToIcon, not this method.
-		if (type == JIconMaker.BitmapType.Ico) return false;
+		if (type == BitmapType.Ico) return false;
 		var encoder = CreateEncoder(type);
 		if (encoder == null) return false;
 
@@ -59,7 +59,7 @@ internal static class CanvasExtension
 
 		// PNG keeps transparency because no background is drawn. BMP and JPEG are painted over the
 		// given background, or white if none is given.
-		var bmp = c.RenderBitmap(size, type == JIconMaker.BitmapType.Png ? null : background ?? Colors.White);
+		var bmp = c.RenderBitmap(size, type == BitmapType.Png ? null : background ?? Colors.White);
 		using var stream = new FileStream(file, FileMode.Create);
 		bmp.Write(encoder, stream);
 		return true;
@@ -88,13 +88,13 @@ internal static class CanvasExtension
 		return visual;
 	}
 
-	private static BitmapEncoder? CreateEncoder(JIconMaker.BitmapType type)
+	private static BitmapEncoder? CreateEncoder(BitmapType type)
 	{
 		return type switch
 		{
-			JIconMaker.BitmapType.Png => new PngBitmapEncoder(),
-			JIconMaker.BitmapType.Bmp => new BmpBitmapEncoder(),
-			JIconMaker.BitmapType.Jpg => new JpegBitmapEncoder(),
+			BitmapType.Png => new PngBitmapEncoder(),
+			BitmapType.Bmp => new BmpBitmapEncoder(),
+			BitmapType.Jpg => new JpegBitmapEncoder(),
 			_ => new PngBitmapEncoder()
 		};
 	}
