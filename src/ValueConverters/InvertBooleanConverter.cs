@@ -10,7 +10,7 @@ internal class InvertBooleanConverter : IValueConverter
     /// </summary>
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
-        if (value is not null && value is bool b)
+        if (value is bool b)
         {
             return !b;
         }
@@ -18,7 +18,7 @@ internal class InvertBooleanConverter : IValueConverter
     }
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
     {
-        if (value is not null && value is bool b)
+        if (value is bool b)
         {
             return !b;
         }

@@ -11,7 +11,7 @@ internal class TextPositionMinimumConverter : IValueConverter
     /// </summary>
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
-        double sz = value is not null && value is double n ? n : 1000;
+        double sz = value is double n ? n : 1000;
         return sz * -2;
     }
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
